@@ -21,9 +21,7 @@ namespace Renraro.ContentStore
         public static async Task<ContentStoreCategoryApi> Create(Guid? tenantId, ContentStoreCredentials credentials)
         {
             ContentStoreCategoryApi api = new ContentStoreCategoryApi();
-            // Unlike the other Create methods, .Value is read here, so a null tenant throws
-            // InvalidOperationException and not the argument check.
-            await api.initialize(tenantId.Value, credentials);
+            await api.initialize(tenantId, credentials);
             return api;
         }
 
