@@ -1,6 +1,8 @@
 using Renraro.Model;
 using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -50,13 +52,12 @@ namespace Renraro.ContentStore
         /// </summary>
         public async Task<GetContentStore> Get(Guid apiContentStoreId, CancellationToken cancellationToken = default)
         {
-            // Any failure, including a missing store, a refused call or a network fault, is
-            // swallowed here.
+            // Only a missing store is swallowed; a refused call or a network fault throws.
             try
             {
                 return await contentStoreSyncClient.ContentStoresGETAsync(apiContentStoreId, cancellationToken);
             }
-            catch
+            catch (HttpRequestException exception) when (exception.Data["StatusCode"] is HttpStatusCode.NotFound)
             {
                 // Callers get an empty object instead of an exception, so they must tell "not
                 // found" apart from real data by its contents.

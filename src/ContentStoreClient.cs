@@ -13,7 +13,7 @@ namespace Renraro.ContentStore
 {
     /// <summary>
     /// HTTP client of the content store sync service; JSON bodies, multipart for files, and a status
-    /// that is not a success throws HttpRequestException.
+    /// that is not a success throws HttpRequestException with the status in Data["StatusCode"].
     /// </summary>
     public class ContentStoreClient
     {
@@ -442,7 +442,16 @@ namespace Renraro.ContentStore
             using (var request = new HttpRequestMessage(method, _baseUrl + path) { Content = content })
             using (HttpResponseMessage response = await _httpClient.SendAsync(request, cancellationToken))
             {
-                response.EnsureSuccessStatusCode();
+                try
+                {
+                    response.EnsureSuccessStatusCode();
+                }
+                catch (HttpRequestException exception)
+                {
+                    // netstandard2.0 has no HttpRequestException.StatusCode, so Data carries it.
+                    exception.Data["StatusCode"] = response.StatusCode;
+                    throw;
+                }
                 return await response.Content.ReadAsStringAsync();
             }
         }

@@ -42,13 +42,12 @@ namespace Renraro.ContentStore
         /// </summary>
         public async Task<IEnumerable<GetItemData>> GetItemDatas(Guid contentStoreId, Guid itemId, CancellationToken cancellationToken)
         {
-            // The cancellation token is not passed on, so this call cannot be cancelled.
-            return await contentStoreSyncClient.ItemDataAllAsync(contentStoreId, itemId);
+            return await contentStoreSyncClient.ItemDataAllAsync(contentStoreId, itemId, cancellationToken);
         }
 
         public async Task<IEnumerable<GetItemDataReference>> GetItemDataReferences(Guid contentStoreId, Guid itemId, CancellationToken cancellationToken)
         {
-            return await contentStoreSyncClient.ReferenceAsync(contentStoreId, itemId);
+            return await contentStoreSyncClient.ReferenceAsync(contentStoreId, itemId, cancellationToken);
         }
 
         /// <summary>
@@ -60,7 +59,7 @@ namespace Renraro.ContentStore
             // after another; an earlier failed chunk stays applied.
             foreach (ItemData[] chunk in itemDatas.Chunk(_chunkSize))
             {
-                await contentStoreSyncClient.ItemDataAsync(contentStoreId, itemId, chunk);
+                await contentStoreSyncClient.ItemDataAsync(contentStoreId, itemId, chunk, cancellationToken);
             }
         }
     }

@@ -35,6 +35,7 @@ internal class ContentStoreUnauthorizedHandler : DelegatingHandler
             // The new token is set on this request only, so the client's default header keeps the
             // old token and later calls go through this path again.
             request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
+            response.Dispose();
             response = await base.SendAsync(request, cancellationToken);
         }
         

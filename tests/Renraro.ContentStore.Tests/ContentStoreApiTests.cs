@@ -76,6 +76,11 @@ public class ContentStoreApiTests : IClassFixture<StandIn>
 
         await api.DeleteContentStore(first);
         Assert.Equal(Guid.Empty, (await api.Get(first)).Id);
+
+        var stopped = new StandIn();
+        var offline = await ContentStoreApi.Create(_tenantId, stopped.Credentials());
+        stopped.Dispose();
+        await Assert.ThrowsAsync<HttpRequestException>(() => offline.Get(second));
     }
 
     [Fact]
@@ -180,6 +185,8 @@ public class ContentStoreApiTests : IClassFixture<StandIn>
         Guid id = await NewStore("Item data"), item = Guid.NewGuid();
         var written = Enumerable.Range(0, 1200).Select(i => new ItemData { Key = $"key{i}", Value = $"value{i}" }).ToList();
 
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => api.UpdateItemDatas(id, item, written, new CancellationToken(true)));
+        Assert.Empty(await api.GetItemDatas(id, item, default));
         await api.UpdateItemDatas(id, item, written, default);
         await api.UpdateItemDatas(id, item, new[] { new ItemData { Key = "key7", Value = "changed" } }, default);
         var read = (await api.GetItemDatas(id, item, default)).ToDictionary(data => data.Key, data => data.Value);
