@@ -60,10 +60,9 @@ namespace Renraro.ContentStore
             var tokenResponse = await PHttpClientFactory.Instance.CreateClient(tokenRequest.RequestUri, null, false, null).RequestClientCredentialsTokenAsync(tokenRequest, cancellationToken);
             if (tokenResponse.IsError)
             {
-                string errorMessage = getErrorMessage(tokenResponse);
                 // The inner exception is preferred because it usually holds the underlying
                 // transport fault.
-                throw new UnauthorizedAccessException("Could not get access token from Content Store identity provider. " + errorMessage, tokenResponse.Exception?.InnerException != null ? tokenResponse.Exception?.InnerException : tokenResponse.Exception);
+                throw new UnauthorizedAccessException("Could not get access token from Content Store identity provider. " + getErrorMessage(tokenResponse), tokenResponse.Exception?.InnerException ?? tokenResponse.Exception);
             }
             string accessToken = tokenResponse.AccessToken;
             // A reply that is not an error but has a blank token is rejected too.
