@@ -5,7 +5,7 @@ using Xunit;
 namespace Renraro.ContentStore.Tests;
 
 /// <summary>
-/// One test a job, through the API classes against the stand-in, and the rules that the jobs rest on.
+/// Tests of each API class against the stand-in, and of the rules that its calls rest on.
 /// </summary>
 public class ContentStoreApiTests : IClassFixture<StandIn>
 {
